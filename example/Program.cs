@@ -83,6 +83,10 @@ var enemies = spawns.Select(s =>
     return e;
 }).Where(e => e != null).ToList();
 
+var watermark = new GameObject("Watermark").AddComponent<PUI_Watermark>();
+watermark.UpdateWatermark();
+Console.WriteLine($"watermark: {(watermark.gameObject.activeSelf ? watermark.Text : "hidden")}");
+
 for (int f = 0; f < 15; f++) PlayerLoop.RunFrame(0.1f);
 foreach (var e in enemies)
     Console.WriteLine($"enemy at {e.Position} targets player {players.IndexOf(e.AI.Target?.m_agent as PlayerAgent)}");

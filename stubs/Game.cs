@@ -104,3 +104,13 @@ public static class GameStateManager { public static eGameStateName CurrentState
 
 public class ExpeditionData { public uint LevelLayoutData; }
 public static class RundownManager { public static ExpeditionData ActiveExpedition; }
+
+// The game's watermark UI.
+public class PUI_Watermark : MonoBehaviour
+{
+    public PUI_Watermark(IntPtr ptr) : base(ptr) { }
+    public string Text = "";
+    // Writes the game's own text on screen.
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void UpdateWatermark() => Text = "game build";
+}
