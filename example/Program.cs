@@ -41,8 +41,7 @@ GameObject Make(string name, float x, GameObject parent = null, bool collider = 
 }
 var floor = Make("Floor", 96f);
 floor.layer = 9;
-floor.transform.position = new Vector3(96f, -0.5f, 0f);
-floor.GetComponent<BoxCollider>().size = new Vector3(256f, 1f, 64f);
+floor.transform.localScale = new Vector3(256f, 1f, 64f);
 var mines = Make("MineDeployer", 20f, collider: false);
 var props = Make("Props", 50f, collider: false);
 var named = new[] { Make("Crate", 10f), mines, Make("mine_head", 20f, Make("Mount", 20f, mines, false)),
@@ -61,9 +60,9 @@ PrintWalls("after the build");
 foreach (var go in named) Console.WriteLine($"object {go.name}: {(go.activeInHierarchy ? "active" : "hidden")}");
 
 // Three course nodes; players 0 and 1 alive in nodes 0 and 2, player 2 dead and player 3 in
-// another dimension, both in node 1. hops[node][player] is the coverage hop count.
+// another dimension, both in node 1. hops[node][player] is the hop count to players 0 and 1.
 var nodes = Enumerable.Range(0, 3).Select(_ => new AIG_CourseNode()).ToList();
-int[][] hops = { new[] { 0, 2, 1, 1 }, new[] { 1, 1, 0, 0 }, new[] { 2, 0, 1, 1 } };
+int[][] hops = { new[] { 0, 2 }, new[] { 1, 1 }, new[] { 2, 0 } };
 for (int n = 0; n < 3; n++)
 {
     AIG_CourseNode.s_allNodes.Add(nodes[n]);

@@ -84,7 +84,7 @@ namespace UnityEngine
         {
             base.Kill(); Scene.Remove(this);
             foreach (var c in components) c.destroyed = true;
-            foreach (var child in Scene.Where(o => o.transform.parent == transform).ToList()) child.Kill();
+            foreach (var child in Scene.Where(o => ReferenceEquals(o.transform.parent, transform)).ToList()) child.Kill();
         }
     }
 
@@ -129,7 +129,7 @@ namespace UnityEngine
 
     public struct RaycastHit { public Collider collider; public float distance; }
 
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+    public enum QueryTriggerInteraction { Ignore }
 
     public static class Physics
     {

@@ -13,8 +13,7 @@ using Xunit;
 
 namespace ColonyTweaks.Tests;
 
-// Plays the host's part: loads the plug-in once for the whole run, as BepInEx does, and starts
-// each test's level with its own config file.
+// Loads the plug-in once for the whole run, as BepInEx does; each test starts its own level.
 public abstract class Host : IDisposable
 {
     protected const uint Layout = 7;
@@ -40,7 +39,7 @@ public abstract class Host : IDisposable
 
     protected string Log => log.ToString();
 
-    // Writes the config (none when null) somewhere under GameData/ and raises the build start.
+    // Writes the config (none when null) under GameData/ and raises the build start.
     protected static void Start(string? json, string dir = "a/b")
     {
         if (Directory.Exists(Root)) Directory.Delete(Root, true);
