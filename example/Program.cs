@@ -60,9 +60,9 @@ PrintWalls("after the build");
 foreach (var go in named) Console.WriteLine($"object {go.name}: {(go.activeInHierarchy ? "active" : "hidden")}");
 
 // Three course nodes; players 0 and 1 alive in nodes 0 and 2, player 2 dead and player 3 in
-// another dimension, both in node 1. hops[node][player] is the hop count to players 0 and 1.
+// another dimension, both in node 1. hops[node][player] is the coverage hop count.
 var nodes = Enumerable.Range(0, 3).Select(_ => new AIG_CourseNode()).ToList();
-int[][] hops = { new[] { 0, 2 }, new[] { 1, 1 }, new[] { 2, 0 } };
+int[][] hops = { new[] { 0, 2, 1, 1 }, new[] { 1, 1, 0, 0 }, new[] { 2, 0, 1, 1 } };
 for (int n = 0; n < 3; n++)
 {
     AIG_CourseNode.s_allNodes.Add(nodes[n]);
