@@ -166,7 +166,7 @@ namespace UnityEngine
 
         // Every box that the sphere touches. No collider here is a trigger.
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask, QueryTriggerInteraction queryTriggerInteraction) =>
-            Boxes(layerMask).Where(b => Enumerable.Range(0, 3).Sum(i => Gap(position[i], b.min[i], b.max[i]) * Gap(position[i], b.min[i], b.max[i])) <= radius * radius)
+            Boxes(layerMask).Where(b => Enumerable.Range(0, 3).Select(i => Gap(position[i], b.min[i], b.max[i])).Sum(g => g * g) <= radius * radius)
                 .Select(b => (Collider)b.c).ToArray();
     }
 
