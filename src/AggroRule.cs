@@ -41,10 +41,10 @@ namespace ColonyTweaks
                     {
                         var e = ie[i];
                         // Only living enemies in Agressive mode are retargeted.
-                        if (e == null || !e.Alive || e.AI == null || e.AI.Mode != Agents.AgentMode.Agressive) continue;
+                        if (e == null || !e.Alive || e.AI == null || e.AI.Mode != AgentMode.Agressive) continue;
                         var pick = Pick(e, node, players);
                         if (pick == null) continue;
-                        Agents.Agent cur = null; try { cur = e.AI.Target?.m_agent; } catch { }
+                        Agent cur = null; try { cur = e.AI.Target?.m_agent; } catch { }
                         // Compared by native pointer, not wrapper identity. An enemy already on
                         // the chosen player is left alone, so Retarget doesn't repeat every check.
                         if (cur != null && cur.Pointer == pick.Pointer) continue;
@@ -56,13 +56,13 @@ namespace ColonyTweaks
         }
 
         // same course node as the enemy wins over distance; otherwise nearest by node coverage
-        private static Player.PlayerAgent Pick(Enemies.EnemyAgent enemy, AIG_CourseNode node, Il2CppSystem.Collections.Generic.List<Player.PlayerAgent> players)
+        private static PlayerAgent Pick(EnemyAgent enemy, AIG_CourseNode node, Il2CppSystem.Collections.Generic.List<PlayerAgent> players)
         {
             var ep = enemy.Position;
 
             // Dead players and players in another dimension are never picked.
-            Player.PlayerAgent same = null; float sameBest = float.MaxValue;
-            Player.PlayerAgent nearest = null; int nearestHops = int.MaxValue; float nearestD2 = float.MaxValue;
+            PlayerAgent same = null; float sameBest = float.MaxValue;
+            PlayerAgent nearest = null; int nearestHops = int.MaxValue; float nearestD2 = float.MaxValue;
 
             for (int i = 0; i < players.Count; i++)
             {
@@ -108,11 +108,11 @@ namespace ColonyTweaks
                     // Set before the lookup so a missing method is searched for only once per
                     // session.
                     _looked = true;
-                    _setTarget = HarmonyLib.AccessTools.Method(typeof(EnemyAI), "SetTarget", new[] { typeof(Agents.Agent) });
+                    _setTarget = HarmonyLib.AccessTools.Method(typeof(EnemyAI), "SetTarget", new[] { typeof(Agent) });
                     Plugin.L.LogInfo($"aggro rule: SetTarget(Agent) {(_setTarget != null ? "found" : "not found, using SetDetectedAgent only")}");
                 }
                 // If this call throws, SetTarget is disabled for all later retargets.
-                _setTarget?.Invoke(enemy.AI, new object[] { want.Cast<Agents.Agent>() });
+                _setTarget?.Invoke(enemy.AI, new object[] { want.Cast<Agent>() });
             }
             catch (System.Exception e) { Plugin.L.LogWarning($"SetTarget failed: {e.Message}"); _setTarget = null; }
 

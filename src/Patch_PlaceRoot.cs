@@ -6,7 +6,7 @@ namespace ColonyTweaks
 {
     // Shifts one spawn zone of a geomorph UP by the configured offset, then everything that
     // builds on it (nodes, doors, items, enemy spawns) follows the transform automatically.
-    [HarmonyPatch(typeof(LevelGeneration.LG_LevelBuilder), nameof(LevelGeneration.LG_LevelBuilder.PlaceRoot))]
+    [HarmonyPatch(typeof(LG_LevelBuilder), nameof(LG_LevelBuilder.PlaceRoot))]
     static class Patch_PlaceRoot
     {
         /// <summary>
@@ -14,7 +14,7 @@ namespace ColonyTweaks
         /// run.
         /// </summary>
         [HarmonyPostfix, HarmonyPriority(Priority.Last)]
-        static void Postfix(LevelGeneration.LG_Zone zone, LG_Geomorph __result)
+        static void Postfix(LG_Zone zone, LG_Geomorph __result)
         {
             try
             {
