@@ -35,11 +35,11 @@ namespace ColonyTweaks
                 if (nodes == null) return;
                 foreach (var node in nodes)
                 {
-                    var ie = node?.m_enemiesInNode;
-                    if (ie == null || ie.Count == 0) continue;
-                    for (int i = 0; i < ie.Count; i++)
+                    var enemies = node?.m_enemiesInNode;
+                    if (enemies == null || enemies.Count == 0) continue;
+                    for (int i = 0; i < enemies.Count; i++)
                     {
-                        var e = ie[i];
+                        var e = enemies[i];
                         // Only living enemies in Agressive mode are retargeted.
                         if (e == null || !e.Alive || e.AI == null || e.AI.Mode != AgentMode.Agressive) continue;
                         var pick = Pick(e, node, players);
